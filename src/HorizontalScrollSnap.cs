@@ -1,0 +1,86 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+[RequireComponent(typeof(ScrollRect))]
+public class HorizontalScrollSnap : MonoBehaviour
+{
+    public float ElementWidthSize = 1;
+
+    private ScrollRect mScrollRect;
+    private RectTransform mContent;
+
+    private bool mLerp = false;
+    private int mLerpTargetIndex = 0;
+
+    /// <summary>
+    /// The child count is read once in Start, so children added later can't be snapped to.
+    /// </summary>
+    private int MaxContent;
+
+    private bool IsPointDown = false;
+
+    // Use this for initialization
+    void Start()
+    {
+        mScrollRect = GetComponent<ScrollRect>();
+        mContent = mScrollRect.content;
+
+        MaxContent = mContent.childCount;
+    }
+
+    void Update()
+    {
+        if (mLerp)
+        {
+            var x = mContent.localPosition;
+
+            // Content x that puts this element in place, e.g. width 100 and index 2 give -250 +
+            // 166.5 = -83.5.
+            var target = -(mLerpTargetIndex + 0.5f) * ElementWidthSize + 166.5f;
+
+            x.x = Mathf.Lerp(x.x, target, 10f * Time.deltaTime);
+
+            if (Mathf.Abs(x.x - target) < 0.001f)
+            {
+                x.x = target;
+                mLerp = false;
+            }
+
+            mContent.localPosition = x;
+        }
+
+        // Runs every frame, even when not lerping. The content must have a child at
+        // mLerpTargetIndex.
+        SingletonMono<UIManager>.I.OnSelectedGun(mLerpTargetIndex);
+        
+        var current = mContent.GetChild(mLerpTargetIndex).GetComponent<GunUI>();
+
+        SingletonMono<UIManager>.I.GunNameText.text = current.GunName;
+        SingletonMono<UIManager>.I.SetUIWeidth(current.Weight);
+        SingletonMono<UIManager>.I.SetUIFireRate(current.FireRate);
+        SingletonMono<UIManager>.I.BulletNumText.text = current.MaxBullet.ToString();
+    }
+
+    public void EndDrap()
+    {
+        // Acts only after PointerDown, so a stray end-drag event does nothing.
+        if (!IsPointDown)
+            return;
+
+        IsPointDown = false;
+
+        if (mScrollRect.horizontal)
+        {
+            mLerp = true;
+
+            // Truncates the distance to an index and clamps it to 0..MaxContent-1.
+            mLerpTargetIndex = Mathf.Min(Mathf.Max((int)(Mathf.Abs(mContent.localPosition.x - 166.5f) / ElementWidthSize),0),MaxContent - 1);
+        }
+    }
+
+    public void PointerDown()
+    {
+        IsPointDown = true;
+        mLerp = false;
+    }
+}
