@@ -73,8 +73,9 @@ public class HorizontalScrollSnap : MonoBehaviour
         {
             mLerp = true;
 
-            // Truncates the distance to an index and clamps it to 0..MaxContent-1.
-            mLerpTargetIndex = Mathf.Min(Mathf.Max((int)(Mathf.Abs(mContent.localPosition.x - 166.5f) / ElementWidthSize),0),MaxContent - 1);
+            // Truncates the distance to an index and clamps it to 0..MaxContent-1; a drag right of
+            // the first element gives a negative distance.
+            mLerpTargetIndex = Mathf.Min(Mathf.Max((int)((166.5f - mContent.localPosition.x) / ElementWidthSize),0),MaxContent - 1);
         }
     }
 
