@@ -142,7 +142,7 @@ public static class Game
                 var section = pools[pool][k] = Make(pool + k, prefabs.transform);
                 Make("MapSize", section.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>().size = new Vector3(9, h, 1);
                 AddItem(section, Item.eItemType.Gold, new Vector3(-2, 1 - h / 2), fx, typeof(Animator));
-                AddItem(section, Item.eItemType.Bullet, new Vector3(-3, 6 - h / 2), fx, typeof(SpriteRenderer));
+                AddItem(section, Item.eItemType.Bullet, new Vector3(3, 6 - h / 2), fx, typeof(SpriteRenderer));
                 AddItem(section, Item.eItemType.SpeedBuff, new Vector3(0, h / 2 - 3), fx, typeof(BetterRotationScript));
                 section.transform.GetChild(3).GetComponent<BetterRotationScript>().rotateVector = new Vector3(0, 0, 180);
                 var torch = Make("Torch", section.transform, typeof(loopScript));
@@ -172,8 +172,8 @@ public static class Game
     public static string Command(string line)
     {
         var ui = SingletonMono<UIManager>.Instance;
-        var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries).Append("").ToArray();
-        string arg = words.Length > 1 ? words[1] : "";
+        var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries).Concat(new[] { "", "" }).ToArray();
+        string arg = words[1];
         switch (words[0])
         {
             case "click":

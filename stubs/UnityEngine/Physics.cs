@@ -44,7 +44,21 @@ namespace UnityEngine
         // Radians per second.
         public Vector3 angularVelocity;
         public float mass = 1;
-        public bool isKinematic;
+        private bool mKinematic;
+
+        // A body made kinematic loses its motion.
+        public bool isKinematic
+        {
+            get { return mKinematic; }
+            set
+            {
+                mKinematic = value;
+                if (value)
+                {
+                    velocity = angularVelocity = Vector3.zero;
+                }
+            }
+        }
 
         public void AddForce(Vector3 force, ForceMode mode)
         {
@@ -58,7 +72,7 @@ namespace UnityEngine
 
         internal void Step(float dt)
         {
-            if (isKinematic)
+            if (mKinematic)
             {
                 return;
             }
