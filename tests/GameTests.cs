@@ -9,7 +9,7 @@ using Xunit;
 // The game keeps static singletons, so the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class GameTests
+public class GameTests : IDisposable
 {
     class Marker : MonoBehaviour
     {
@@ -29,6 +29,11 @@ public class GameTests
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Console.SetOut(mOutput);
         Restart();
+    }
+
+    public void Dispose()
+    {
+        Directory.Delete(mSaveFolder, true);
     }
 
     static void Restart()
