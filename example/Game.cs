@@ -240,6 +240,10 @@ public static class Game
             var gun = SingletonMono<GameState>.Instance.CurrentGun.transform.position.y;
             line.Add($"score {ui.Score.text} bullets {ui.BulletText.text} warning {(ui.Warning.activeSelf ? "on" : "off")} gun y {gun:0.0} camera y {Camera.main.transform.position.y:0.0}");
         }
+        if (ui.Pause.activeSelf)
+        {
+            line.Add($"pause panel: {ui.PauseBestScoreText.text} coins {ui.PauseCoinText.text}");
+        }
         if (ui.GameOver.activeSelf)
         {
             line.Add($"score {ui.GameOverScoreText.text} continue {(ui.AdsButtonContinue.gameObject.activeSelf ? "shown" : "hidden")} countdown {ui.CooldownImage.fillAmount * 30:0}s");

@@ -315,12 +315,14 @@ public class UIManager : SingletonMono<UIManager>
     public void SetBestScore(int best_score)
     {
         BestScoreText.text = "Bestscore " + best_score;
+        PauseBestScoreText.text = "Bestscore " + best_score;
     }
 
     public void SetGold(int gold)
     {
         CoinText.text = gold.ToString();
         InGameCoinText.text = gold.ToString();
+        PauseCoinText.text = gold.ToString();
     }
 
     /// <summary>

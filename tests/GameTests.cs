@@ -246,6 +246,12 @@ public class GameTests : IDisposable
         Run("quit");
         Restart();
         Assert.Contains("coins 925252535", Game.Status());
+
+        // Fresh data holds no video counts, and walking them yields nothing.
+        foreach (var entry in new FlipGunDataManager.FlipGunData().GunData)
+        {
+            Assert.Fail("fresh data holds " + entry);
+        }
     }
 
     [Fact]

@@ -139,7 +139,7 @@ namespace com.bradevio.Collections
 
         public Dictionary<TKey, TValue>.Enumerator GetEnumerator()
         {
-            if (_dict == null) return default(Dictionary<TKey, TValue>.Enumerator);
+            if (_dict == null) _dict = new Dictionary<TKey, TValue>();
             return _dict.GetEnumerator();
         }
 
