@@ -142,12 +142,10 @@ namespace UnityEngine
     public class Animator : Component
     {
         public string state;
-        public float normalizedTime;
 
         public void Play(string stateName, int layer, float normalizedTime)
         {
             state = stateName;
-            this.normalizedTime = normalizedTime;
         }
     }
 }
