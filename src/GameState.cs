@@ -44,7 +44,7 @@ public class GameState : SingletonMono<GameState>
 
         // id indexes GunPrefabs directly, so it must match the gun index used by the menu and the
         // unlock data.
-        mGun = ((GameObject)Instantiate(GunPrefabs[id])).GetComponent<BaseGun>();
+        mGun = Instantiate(GunPrefabs[id]).GetComponent<BaseGun>();
         MapGenerator.StartGameplay();
 
         mGameIsRunning = true;

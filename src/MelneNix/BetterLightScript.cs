@@ -14,7 +14,7 @@ namespace MelneNix {
 
 		// Use this for initialization
 		void Start () {
-			if ( (bool)gameObject.GetComponent<Light>() ) {
+			if ( gameObject.GetComponent<Light>() ) {
 				li = gameObject.GetComponent<Light>();
 				initIntensity = li.intensity;
 			}
@@ -26,7 +26,7 @@ namespace MelneNix {
 		// Update is called once per frame
 		void Update () {
 			// Checks for the Light each frame, so removing the Light stops the fade.
-			if ( (bool)gameObject.GetComponent<Light>() ) {
+			if ( gameObject.GetComponent<Light>() ) {
 				// Drops by initIntensity every life seconds. Intensity 8 with life 0.2 reaches 0
 				// after 0.2 s.
 				li.intensity = li.intensity - (initIntensity * (Time.deltaTime / life)); //dim the light using linear function

@@ -152,7 +152,7 @@ namespace com.bradevio.Collections
         IEnumerator<KeyValuePair<TKey, TValue>> IEnumerable<KeyValuePair<TKey, TValue>>.GetEnumerator()
         {
             if (_dict == null) return Enumerable.Empty<KeyValuePair<TKey, TValue>>().GetEnumerator();
-            return (_dict as IEnumerable<KeyValuePair<TKey, TValue>>).GetEnumerator();
+            return _dict.GetEnumerator();
         }
 
         #endregion
