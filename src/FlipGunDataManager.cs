@@ -47,7 +47,7 @@ public class FlipGunDataManager : Singleton<FlipGunDataManager>, ISaveData
         return mData.HighestScore;
     }
 
-    public int SetHighetScore(int new_score)
+    public int SetHighestScore(int new_score)
     {
         return mData.HighestScore = new_score;
     }

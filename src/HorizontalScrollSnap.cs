@@ -56,7 +56,7 @@ public class HorizontalScrollSnap : MonoBehaviour
         var current = mContent.GetChild(mLerpTargetIndex).GetComponent<GunUI>();
 
         SingletonMono<UIManager>.I.GunNameText.text = current.GunName;
-        SingletonMono<UIManager>.I.SetUIWeidth(current.Weight);
+        SingletonMono<UIManager>.I.SetUIWeight(current.Weight);
         SingletonMono<UIManager>.I.SetUIFireRate(current.FireRate);
         SingletonMono<UIManager>.I.BulletNumText.text = current.MaxBullet.ToString();
     }

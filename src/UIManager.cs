@@ -243,7 +243,7 @@ public class UIManager : SingletonMono<UIManager>
     /// The first w icons are white and the rest black. With 4 icons and w = 2: white, white, black,
     /// black.
     /// </summary>
-    public void SetUIWeidth(int w)
+    public void SetUIWeight(int w)
     {
         for (int i = 0; i < WeightIcon.Length; i++)
         {
@@ -259,7 +259,7 @@ public class UIManager : SingletonMono<UIManager>
     }
 
     /// <summary>
-    /// Same scheme as SetUIWeidth: the first f icons are white.
+    /// Same scheme as SetUIWeight: the first f icons are white.
     /// </summary>
     public void SetUIFireRate(int f)
     {
@@ -307,7 +307,7 @@ public class UIManager : SingletonMono<UIManager>
         // Home still counts. It is held in memory until the next Save.
         if (Singleton<FlipGunDataManager>.Instance.GetHighestScore() < score)
         {
-            Singleton<FlipGunDataManager>.Instance.SetHighetScore(score);
+            Singleton<FlipGunDataManager>.Instance.SetHighestScore(score);
             SetBestScore(score);
         }
     }
