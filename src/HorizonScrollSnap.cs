@@ -24,13 +24,13 @@ public class HorizonScrollSnap : MonoBehaviour
         if (!mLerp)
             return;
 
-        var x = mContent.localPosition;
+        var position = mContent.localPosition;
 
-        x.y = Mathf.Lerp(x.y, mLerpTarget, 10f * Time.deltaTime);
+        position.y = Mathf.Lerp(position.y, mLerpTarget, 10f * Time.deltaTime);
         // Stops within 0.001 of the target without setting it exactly.
-        if (Mathf.Abs(x.y -  mLerpTarget) < 0.001f)
+        if (Mathf.Abs(position.y -  mLerpTarget) < 0.001f)
             mLerp = false;
-        mContent.localPosition = x;
+        mContent.localPosition = position;
     }
 
     public void EndDrap()

@@ -32,21 +32,21 @@ public class HorizontalScrollSnap : MonoBehaviour
     {
         if (mLerp)
         {
-            var x = mContent.localPosition;
+            var position = mContent.localPosition;
 
             // Content x that puts this element in place, e.g. width 100 and index 2 give -250 +
             // 166.5 = -83.5.
             var target = -(mLerpTargetIndex + 0.5f) * ElementWidthSize + 166.5f;
 
-            x.x = Mathf.Lerp(x.x, target, 10f * Time.deltaTime);
+            position.x = Mathf.Lerp(position.x, target, 10f * Time.deltaTime);
 
-            if (Mathf.Abs(x.x - target) < 0.001f)
+            if (Mathf.Abs(position.x - target) < 0.001f)
             {
-                x.x = target;
+                position.x = target;
                 mLerp = false;
             }
 
-            mContent.localPosition = x;
+            mContent.localPosition = position;
         }
 
         // Runs every frame, even when not lerping. The content must have a child at
